@@ -1,5 +1,4 @@
 using Neocron.Pegasus.Data.Dto;
-using NeocronSuite.Contracts.Managers;
 using NeocronSuite.Contracts.ViewModels;
 using NeocronSuite.Core;
 using NeocronSuite.Core.EventArgs;
