@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Controls;
 using NeocronSuite.Core.DiagnosticsManagement;
 using NeocronSuite.Core.EventArgs;
 using NeocronSuite.Core.Services;
@@ -91,5 +92,16 @@ namespace NeocronSuite.Plugins.Diagnostics.View
         public UiCommand FetchConfigurationCommand { get; set; }
         public UiCommand PersistConfigurationCommand { get; set; }
         #endregion
+    }
+
+    /// <summary>
+    /// Interaction logic for ServerConfiguration.xaml
+    /// </summary>
+    public partial class ServerConfiguration : UserControl
+    {
+        public ServerConfiguration()
+        {
+            InitializeComponent();
+        }
     }
 }
