@@ -69,7 +69,6 @@ namespace NeocronSuite.Plugins.Diagnostics.Tests
             Session.Logout();
             var loggedOut = new BackendLoggingViewModel();
             loggedOut.RefreshCommand.Execute(null);
-            Thread.Sleep(200);
             Assert.Empty(loggedOut.Contexts);
             Assert.Empty(loggedOut.BackendLogs);
         }
