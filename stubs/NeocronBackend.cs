@@ -153,9 +153,10 @@ namespace NeocronSuite.Core.Services
             lock (_lock)
             {
                 var now = DateTime.UtcNow;
+                var processorTime = process.TotalProcessorTime;
                 var elapsed = (now - _lastSampleTime).TotalMilliseconds * Environment.ProcessorCount;
-                cpuUsage = elapsed > 0 ? (process.TotalProcessorTime - _lastProcessorTime).TotalMilliseconds * 100 / elapsed : 0;
-                _lastProcessorTime = process.TotalProcessorTime;
+                cpuUsage = elapsed > 0 ? (processorTime - _lastProcessorTime).TotalMilliseconds * 100 / elapsed : 0;
+                _lastProcessorTime = processorTime;
                 _lastSampleTime = now;
             }
 
