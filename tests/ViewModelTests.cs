@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
@@ -66,6 +67,13 @@ namespace NeocronSuite.Plugins.Diagnostics.Tests
             viewModel.ContextChangedCommand.Execute(null);
             Assert.Equal(new[] { "Chat Warning" }, viewModel.BackendLogs.Select(log => log.Message));
 
+            // The session expires between the contexts call and the log fetch: the refresh still ends.
+            NotifyCollectionChangedEventHandler expire = (sender, e) => NeocronBackend.Logout();
+            viewModel.Contexts.CollectionChanged += expire;
+            viewModel.RefreshCommand.Execute(null);
+            WaitFor(() => !viewModel.IsBusy);
+            viewModel.Contexts.CollectionChanged -= expire;
+
             Session.Logout();
             var loggedOut = new BackendLoggingViewModel();
             loggedOut.RefreshCommand.Execute(null);
@@ -103,6 +111,11 @@ namespace NeocronSuite.Plugins.Diagnostics.Tests
             Session.Login("tester");
             var viewModel = new BackendConfigurationViewModel();
 
+            viewModel.PersistConfigurationCommand.Execute(null);
+            WaitFor(() => viewModel.Message != null);
+            Assert.Equal("Fetch the configuration before persisting it.", viewModel.Message);
+
+            viewModel.Message = null;
             viewModel.FetchConfigurationCommand.Execute(null);
             WaitFor(() => viewModel.Message != null);
             Assert.Equal("Configuration fetched.", viewModel.Message);
@@ -126,6 +139,7 @@ namespace NeocronSuite.Plugins.Diagnostics.Tests
             viewModel.FetchConfigurationCommand.Execute(null);
             WaitFor(() => viewModel.Message != null);
             Assert.Equal("An error occured: The session token is not valid.", viewModel.Message);
+            Assert.Equal("Edited", viewModel.GeneralBackendSettings.ServerName);
         }
 
         [Fact]

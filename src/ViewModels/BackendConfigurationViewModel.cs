@@ -15,8 +15,8 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
         #region Private Fields
 
         /// <summary>
-        /// The last fetch result is kept so that persisting sends back the same object with only
-        /// the three edited sections replaced. Any other fields from the fetch are preserved.
+        /// The last successful fetch result is kept so that persisting sends back the same object
+        /// with only the three edited sections replaced. Any other fields from the fetch are preserved.
         /// </summary>
         private BackendSettingsResult _settingsResult;
         private string _message;
@@ -112,8 +112,6 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
 
         private void PersistConfigurationCommand_OnExecution(object sender, UiCommandEventArgs<object> e)
         {
-            // Persist assumes a fetch has already happened. _settingsResult is null before the
-            // first fetch, and writing to it would throw.
             DoBusyAction(PersistSettings, message: "Persisting changes...");
         }
 
@@ -128,17 +126,19 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
 
         private void RetrieveSettings()
         {
-            _settingsResult = NeocronBackend.DiagnosticsManagement.GetSettings(Session.CurrentSession.Token);
+            var result = NeocronBackend.DiagnosticsManagement.GetSettings(Session.CurrentSession.Token);
 
             ExecuteInUiThread(() =>
             {
-                if (!_settingsResult.RequestSucceeded)
-                    Message = "An error occured: " + _settingsResult.ExceptionMessage;
-                else
-                    Message = "Configuration fetched.";
+                // A failed fetch leaves the editor and the kept result as they were.
+                if (!result.RequestSucceeded)
+                {
+                    Message = "An error occured: " + result.ExceptionMessage;
+                    return;
+                }
 
-                // These are assigned even when the request failed, so a failed fetch may overwrite
-                // the editor with whatever the failed result holds.
+                _settingsResult = result;
+                Message = "Configuration fetched.";
                 GeneralBackendSettings = _settingsResult.GeneralBackendSettings;
                 VirtualFileSystemSettings = _settingsResult.VirtualFileSystemSettings;
                 WebServiceSettings = _settingsResult.WebServiceSettings;
@@ -147,6 +147,13 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
 
         private void PersistSettings()
         {
+            // Nothing has been fetched yet, so there is nothing to persist.
+            if (_settingsResult == null)
+            {
+                Message = "Fetch the configuration before persisting it.";
+                return;
+            }
+
             // The sections bound to the editor are copied back into the fetched result just before
             // sending, so only these three sections carry the user's edits.
             _settingsResult.GeneralBackendSettings = GeneralBackendSettings;

@@ -42,11 +42,15 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
         private bool _showUnknown;
         private bool _showCritical;
         private bool _isPollEnabled;
+        private string _context;
         /// <summary>
-        /// Plain property with no change notification; a binding does not see the reset to "All"
-        /// during Refresh, and filtering is applied through ContextChangedCommand.
+        /// Filtering is applied through ContextChangedCommand.
         /// </summary>
-        public string Context { get; set; }
+        public string Context
+        {
+            get { return _context; }
+            set { _context = value; Notify("Context"); }
+        }
         private ObservableCollection<string> _contexts;
 
         public ObservableCollection<string> Contexts
@@ -178,12 +182,11 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
 
         private void Refresh()
         {
-            // Set before the login check, so when logged out IsBusy stays true until a later
-            // refresh clears it.
             IsBusy = true;
 
             if (!Session.IsLoggedIn)
             {
+                IsBusy = false;
                 return;
             }
 
@@ -216,9 +219,10 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
                         }, DispatcherPriority.Background);
 
                         // Checked after the contexts call, so an expired session skips the log
-                        // fetch; this path leaves IsBusy true.
+                        // fetch.
                         if (!Session.IsSessionValid())
                         {
+                            IsBusy = false;
                             return;
                         }
 
@@ -303,8 +307,7 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
 
         protected override void LoginHasChanged(LoginHasChangedEventArgs loginHasChangedEventArgs)
         {
-            // Refreshes on every login change; when logged out, Refresh returns after setting
-            // IsBusy.
+            // Refreshes on every login change; when logged out, Refresh returns at once.
             Refresh();
         }
 

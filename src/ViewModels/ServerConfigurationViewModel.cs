@@ -125,8 +125,8 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
             // Null credentials are replaced with an empty object so the expandable grid always has
             // something to show.
             Credentials = serverConfiguration.Credentials ?? new BackendCredentials();
-            // One flag view model is appended per ServerFlags value; the list is not cleared, so
-            // loading twice duplicates every flag entry.
+            // One flag view model per ServerFlags value, in place of those of an earlier load.
+            ServerFlags.Clear();
             foreach (ServerFlags flagvar in Enum.GetValues(typeof(ServerFlags)))
             {
                     ServerFlags.Add(new ServerFlagViewModel(this, flagvar));
