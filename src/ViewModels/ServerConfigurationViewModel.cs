@@ -127,9 +127,9 @@ namespace NeocronSuite.Plugins.Diagnostics.ViewModels
             Credentials = serverConfiguration.Credentials ?? new BackendCredentials();
             // One flag view model per ServerFlags value, in place of those of an earlier load.
             ServerFlags.Clear();
-            foreach (ServerFlags flagvar in Enum.GetValues(typeof(ServerFlags)))
+            foreach (ServerFlags flag in Enum.GetValues(typeof(ServerFlags)))
             {
-                    ServerFlags.Add(new ServerFlagViewModel(this, flagvar));
+                    ServerFlags.Add(new ServerFlagViewModel(this, flag));
             }
         }
 
