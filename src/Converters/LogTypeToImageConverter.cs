@@ -12,10 +12,9 @@ namespace NeocronSuite.Plugins.Diagnostics.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // The cast throws if the bound value is not a SystemLogEnums, including null.
-            var val = (SystemLogEnums)value;
             // Spam entries show the error icon, chat, mission chat and info show the info icon,
             // warnings show the warn icon.
-            switch (val)
+            switch ((SystemLogEnums)value)
             {
                 case SystemLogEnums.ChatExcessiveSpam:
                     // The image is loaded from this converter's own assembly, so the png files
